@@ -10,8 +10,7 @@ namespace SolutionGenerator
 	{
 		static void Main(string[] args)
 		{
-			Program programInstance = new Program();
-			programInstance.CopyProjectTemplateFiles();
+			new Program().CopyProjectTemplateFiles();
 		}
 
 		private void CopyProjectTemplateFiles()
